@@ -248,7 +248,6 @@ namespace ASP
             // Returning false from the browser confirm cancels the postback, so declining the
             // prompt never reaches RowDeleting.
             control.OnClientClick = "return confirm('Deseja excluir esse reembolso?');";
-            control.DataBinding += delegate { control.CommandArgument = Eval("CodReembolsoDespesa").ToString(); };
             return control;
         }
 
