@@ -12,7 +12,7 @@ RUN=$(mktemp -d)
 chmod 755 "$RUN"
 sed -e "s|@SITE@|$SITE|; s|@PORT@|$PORT|; s|@FASTCGI@|$((PORT + 1))|" nginx.conf > "$RUN/nginx.conf"
 # Stops nginx and the FastCGI server with it: Ctrl+C does not reach background jobs.
-trap "kill 0" EXIT
+trap 'rm -rf "$RUN"; kill 0' EXIT
 fastcgi-mono-server4 /applications=/:"$SITE" /socket=tcp:127.0.0.1:$((PORT + 1)) &
 nginx -p "$RUN" -c "$RUN/nginx.conf" &
 wait -n
