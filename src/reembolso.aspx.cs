@@ -171,7 +171,7 @@ namespace ASP
             // Hidden Status column: it binds the same FlagAutorizado test as the visible Situação
             // column, but Visible = false keeps it out of the rendered table; any cell index used
             // against the grid still counts it.
-            TemplateField status = CreateLabelField("Status", "lblStatusrid",
+            TemplateField status = CreateLabelField("Status", "lblStatusGrid",
                 () => Eval("FlagAutorizado").ToString().Equals("0") ? "Não Autorizado" : "Autorizado");
             status.Visible = false;
             control.Columns.Add(status);
